@@ -1,0 +1,108 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using System.IO;
+namespace myGrid
+{
+	/// <summary>
+	/// 用于显示image
+	/// </summary>
+	public class DataGridImageColumn:DataGridColumnStyle
+	{	
+		/// <summary>
+		/// Display-only column whose cells hold image bytes. Abort, Commit and Edit do nothing, and
+		/// Commit returns true so leaving a cell never fails.
+		/// </summary>
+		public DataGridImageColumn():base()
+		{		
+		}
+        /// <summary>
+        /// 将二进制流转为Image
+        /// </summary>
+        /// <param name="imageByte">二进制流</param>
+		private Image ToImage(byte[] imageByte)
+		{
+			try
+			{
+				MemoryStream mStream = new MemoryStream(imageByte);
+				Image image = Image.FromStream(mStream); 
+				mStream.Close();
+				return image;
+			}
+			catch(Exception ex)
+			{
+				// Bytes that are not a readable image give a message box and a blank cell. This
+				// happens on every repaint of that cell.
+				MessageBox.Show(ex.Message);
+				return null;
+			}
+		}
+
+        /// <summary>
+        /// 绘制单元格
+        /// </summary>
+		protected override void Paint(Graphics g, Rectangle bounds, CurrencyManager source, int rowNum, Brush backBrush, Brush foreBrush, bool alignToRight)
+		{
+			
+			Image image;
+			try
+			{
+				// DBNull or any value that is not a byte array fails the cast and leaves the cell
+				// blank.
+				image = ToImage((byte[])this.GetColumnValueAtRow(source,rowNum));
+			} 
+			catch
+			{
+				image = null;
+			}
+			
+			// The background is filled first so a blank cell still covers old content.
+			g.FillRectangle(backBrush,bounds);
+			
+			// Draw image
+			if (image!=null)
+			g.DrawImage(image,bounds);
+		}
+
+        protected override void Paint(Graphics g, Rectangle bounds, CurrencyManager source, int rowNum)
+        {
+            Paint(g, bounds, source, rowNum, false);
+        }
+
+        protected override void Paint(Graphics g, Rectangle bounds, CurrencyManager source, int rowNum, bool alignToRight)
+		{
+			// Background is always white here, not the table style colour.
+			SolidBrush backBrush=new SolidBrush(Color.White);
+			Paint(g, bounds, source, rowNum, backBrush, backBrush, alignToRight);
+		}
+
+		protected override int GetMinimumHeight()
+		{
+			return 22;
+		}
+
+		protected override int GetPreferredHeight(Graphics g, object value)
+		{
+			return 22;
+		}
+
+		protected override Size GetPreferredSize(Graphics g, object Value)
+		{
+			// Fixed at 60 by 22 whatever the image size.
+			return new Size(60, 22);
+		}
+
+		protected override void Abort(int rowNum)
+		{
+		}
+
+		protected override bool Commit(CurrencyManager dataSource, int rowNum)
+		{
+			return true;
+		}
+
+		protected override void Edit(CurrencyManager source, int rowNum, Rectangle bounds, bool readOnly, string instantText, bool cellIsVisible)
+		{
+		}
+	}
+}
