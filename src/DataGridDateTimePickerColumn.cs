@@ -93,6 +93,36 @@ namespace myGrid
 			return true;
 		}
 
+		protected override void Edit (CurrencyManager source, int rowNum, Rectangle bounds, bool readOnly, string instantText, bool cellIsVisible)
+		{
+			object value = this.GetColumnValueAtRow (source, rowNum);
+			// A cell without a date is recorded as 1900/1/1, the 'no value' that RollBack knows.
+			if (value == System.DBNull.Value)
+				oldValue = DateTime.Parse ("1900/1/1");
+			else
+				oldValue = Convert.ToDateTime (value);
+			try
+			{
+				// Read-only or hidden cells still show the picker, but disabled.
+				if (!cellIsVisible || ReadOnly == true)
+					dtp.Enabled =false;
+				else
+					dtp.Enabled =true;
+				dtp.Visible =true;
+				dtp.Bounds = bounds;
+				// The picker shows the cell's date, or now when there is none.
+				RollBack ();
+				dtp.Focus ();
+				DataGridTableStyle.DataGrid.Invalidate (bounds);
+				isEdit = true;
+			}
+			catch (Exception ex)
+			{
+				RollBack ();
+				MessageBox.Show (ex.Message);
+			}
+		}
+
 		protected override void SetDataGridInColumn (DataGrid value)
 		{
 			base.SetDataGridInColumn (value);

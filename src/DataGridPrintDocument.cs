@@ -342,7 +342,6 @@ namespace myGrid
             }
 
             f.Dispose();
-            g.Dispose();
             fg.Dispose();
             fg1.Dispose();
             fg2.Dispose();

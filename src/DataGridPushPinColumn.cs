@@ -30,8 +30,8 @@ namespace myGrid
 
             // Image.FromFile throws if either icon file is missing under the startup folder, so
             // the column cannot be created without them.
-            Image t = Image.FromFile(Application.StartupPath + @"\tb\true.ico");
-            Image f = Image.FromFile(Application.StartupPath + @"\tb\false.ico");
+            Image t = Image.FromFile(Application.StartupPath + "/tb/true.ico");
+            Image f = Image.FromFile(Application.StartupPath + "/tb/false.ico");
             // Order matters: Paint takes index 0 for true and index 1 for false.
             imgL.Images.Add(t);
             imgL.Images.Add(f);

@@ -1,5 +1,5 @@
 using System;
-using Excel;
+using Excel = Microsoft.Office.Interop.Excel;
 using System.Data;
 
 namespace myGrid

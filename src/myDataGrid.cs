@@ -383,13 +383,12 @@ namespace myGrid
                     }
                 else
                     dv = dt.DefaultView;
-                if (dt == null)
+                if (dt == null || dt.Rows.Count == 0)
                     return;
                 intFirstRowTop = GetCellBounds(0, 0).Top;
                 int intRowCount = dt.Rows.Count;
-                // This is the same start-row estimate as in DrawRowNumber. There is no zero-row
-                // check before it, so any exception from these calls goes to the catch below and
-                // is shown in a message box.
+                // This is the same start-row estimate as in DrawRowNumber, after the same
+                // zero-row check.
                 firstRowCount = (int)Math.Round(intFirstRowTop / ((double)(GetCellBounds(dt.Rows.Count - 1, 0).Top - intFirstRowTop + GetCellBounds(0, 0).Height) / (double)dt.Rows.Count));
                 if (CaptionVisible)
                     firstRowCount -= 2;

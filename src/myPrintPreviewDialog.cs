@@ -23,11 +23,11 @@ namespace myGrid
             man = "";
             dt = null;
 
-            // Expects the dialog's second control to be its toolbar; if it is not, no export
+            // Expects the dialog's first control to be its toolbar; if it is not, no export
             // buttons are added and the dialog still works as a plain preview.
-            if (Controls[1] is ToolBar)//实现添加ToolBar按钮
+            if (Controls[0] is ToolBar)//实现添加ToolBar按钮
             {
-                ToolBar tb = (ToolBar)Controls[1];
+                ToolBar tb = (ToolBar)Controls[0];
 
                 ToolBarButton exportToolBarButton1 = new ToolBarButton();
                 // The tooltip text is also the key tb_ButtonClick switches on, so any change here
@@ -64,14 +64,13 @@ namespace myGrid
                 // This handler receives clicks from the built-in buttons too; their tooltips match
                 // no case and are ignored.
                 tb.ButtonClick += new ToolBarButtonClickEventHandler(this.tb_ButtonClick);
-            }
 
-            // Reads the non-public closeButton field by name; if GetField finds no such field it
-            // returns null and the constructor throws.
-            Button closeButton = (Button)(typeof(PrintPreviewDialog).GetField("closeButton",
-                 System.Reflection.BindingFlags.NonPublic |
-                System.Reflection.BindingFlags.Instance).GetValue(this));
-            closeButton.Left = closeButton.Left + 20;
+                // The Close button stands on the toolbar, over the last buttons; it moves right by
+                // the three export buttons' width, so that it covers none of them.
+                foreach (Control closeButton in tb.Controls)
+                    if (closeButton is Button)
+                        closeButton.Left = closeButton.Left + 3 * tb.ButtonSize.Width;
+            }
         }
         #region 属性
 
