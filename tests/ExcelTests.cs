@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Linq;
 using Xunit;
 
@@ -79,11 +80,14 @@ namespace myGrid.Tests
             ea.SetCellText(2, "B", "y", true);
             ea.MergeCells(3, "A", 3, "C", "merged");
             ea.SetCellText(Ui.Table(2, 2), 5, 2, false);
+            Font font = new Font(FontFamily.GenericSansSerif, 14, FontStyle.Bold);
+            ea.SetFont(1, 1, 1, 2, font);
 
             Assert.Equal("x", ea.GetCellText(1, "AC"));
             Assert.Equal("y", ea.GetCellText(2, 2));
             Assert.Equal("merged", ea.GetCellText(3, "A"));
             Assert.Equal("B1", ea.GetCellText(6, 3));
+            Assert.Equal(new object[] { font.Name, 14f, true }, new[] { ea.GetRange(1, 2).Font.Name, ea.GetRange(1, 2).Font.Size, ea.GetRange(1, 2).Font.Bold });
         }
     }
 }
