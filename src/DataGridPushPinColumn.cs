@@ -23,7 +23,6 @@ namespace myGrid
         public DataGridPushPinColumn()
         {
 
-            this.NullValue = false;
             this.FalseValue = false;
             this.TrueValue = true;
             ppc = null;
@@ -184,6 +183,8 @@ namespace myGrid
                 ppc.Dispose();
                 ppc = null;
             }
+            // Ends the edit, so the next paint of that row does not add the control again.
+            editRow = -1;
             Invalidate();
         }
 

@@ -17,8 +17,9 @@ namespace myGrid
 
 		public DataGridTrueColumn(Color trueColor)
 		{
-			// A null cell is treated like false, so only a true value gets the highlight.
-			NullValue = false;
+			// The cell never enters the null state: a click toggles between true and false, and
+			// only a true value gets the highlight.
+			AllowNull = false;
 			FalseValue = false;
 			TrueValue = true;
 			sb = new SolidBrush(trueColor);

@@ -117,18 +117,37 @@ namespace myGrid.Tests
         public void PushPinColumnFlipsTheValueWhenTheClickedPinLosesFocus()
         {
             DataGridPushPinColumn column = new DataGridPushPinColumn();
-            Show(column, typeof(bool), false, false);
+            Show(column, typeof(bool), false, true, false);
 
-            EditThenMoveOn(0, () =>
-            {
-                PushPinControl pin = grid.Controls.OfType<PushPinControl>().Single();
-                pin.Select();
-                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pin, new object[] { EventArgs.Empty });
-                grid.Select();
-            });
+            ClickCell(0, 0);
+            ClickPin();
+            ClickCell(1, 0);
+            ClickPin();
+            ClickCell(2, 1);
 
-            Assert.Equal(true, table.Rows[0][0]);
-            Assert.Equal(false, table.Rows[1][0]);
+            Assert.Equal(new object[] { true, false, false }, table.Rows.Cast<DataRow>().Select(row => row[0]));
+            Assert.Empty(grid.Controls.OfType<PushPinControl>());
+        }
+
+        private void ClickPin()
+        {
+            Click(grid.Controls.OfType<PushPinControl>().Single(), new Point(5, 5));
+        }
+
+        private void ClickCell(int row, int column)
+        {
+            Rectangle cell = grid.GetCellBounds(row, column);
+            Click(grid, new Point(cell.X + cell.Width / 2, cell.Y + cell.Height / 2));
+        }
+
+        // A user's left click, as the control's own message handling takes it: focus, then mouse-down.
+        private static void Click(Control control, Point point)
+        {
+            MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+            IntPtr position = (IntPtr)((point.Y << 16) | point.X);
+            wndProc.Invoke(control, new object[] { Message.Create(control.Handle, 0x0201, (IntPtr)1, position) });
+            wndProc.Invoke(control, new object[] { Message.Create(control.Handle, 0x0202, IntPtr.Zero, position) });
+            Application.DoEvents();
         }
 
         [Fact]
@@ -147,7 +166,7 @@ namespace myGrid.Tests
         }
 
         [Fact]
-        public void TrueColumnPaintsTrueCellsWithItsBrush()
+        public void TrueColumnPaintsTrueCellsWithItsBrushAndAClickMakesAFalseCellTrue()
         {
             Show(new DataGridTrueColumn(Color.Red), typeof(bool), true, false);
             grid.CurrentCell = new DataGridCell(1, 1);
@@ -156,6 +175,14 @@ namespace myGrid.Tests
 
             Assert.True(Ui.Any(shot, grid.GetCellBounds(0, 0), Ui.IsRed));
             Assert.False(Ui.Any(shot, grid.GetCellBounds(1, 0), Ui.IsRed));
+
+            // The first click makes the cell current, the second toggles it.
+            ClickCell(1, 0);
+            ClickCell(1, 0);
+            ClickCell(0, 1);
+
+            Assert.Equal(true, table.Rows[1][0]);
+            Assert.True(Ui.Any(Ui.Shot(grid), grid.GetCellBounds(1, 0), Ui.IsRed));
         }
 
         [Fact]
