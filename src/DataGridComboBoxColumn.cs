@@ -225,6 +225,8 @@ namespace myGrid
 			Brush backBrush = new SolidBrush (this.DataGridTableStyle.BackColor);
 			Brush foreBrush = new SolidBrush (DataGridTableStyle.ForeColor);
 			PaintText(g, text,rect, backBrush, foreBrush, alingToRight);
+			backBrush.Dispose();
+			foreBrush.Dispose();
 		}
 
 		private void PaintText(Graphics g, string text, Rectangle rect, Brush backBrush, Brush foreBrush, bool alingToRight)
@@ -284,15 +286,17 @@ namespace myGrid
 
 		protected override int GetPreferredHeight (Graphics g, object value)
 		{
-			int vertuallineNum =0;
+			// Each search starts 2 characters after the last line break found, so -2 starts at 0.
+			int vertuallineNum =-2;
 			int lineNum=0;
 			string text =GetText (value);
 			while (vertuallineNum != -1)
 			{
-				vertuallineNum = text.IndexOf ("\\r\\n",vertuallineNum++);
+				vertuallineNum = text.IndexOf ("\r\n",vertuallineNum + 2);
 				lineNum++;
 			}
-            return lineNum++;
+            // Each line takes the font height, and PaintText draws the text 3 pixels down.
+            return lineNum * this.DataGridTableStyle.DataGrid.Font.Height + 3;
 		}
 
 		protected override Size GetPreferredSize (Graphics g, object value)

@@ -145,12 +145,14 @@ namespace myGrid
 		protected override void Paint (System.Drawing.Graphics g, System.Drawing.Rectangle bounds, CurrencyManager source, int rowNum)
 		{
 			// These overloads paint with the table style's own back and fore colours.
-			this.Paint (g,bounds,source,rowNum,new SolidBrush (DataGridTableStyle.BackColor),new SolidBrush (DataGridTableStyle.ForeColor),false);
+			using (Brush backBrush = new SolidBrush (DataGridTableStyle.BackColor), foreBrush = new SolidBrush (DataGridTableStyle.ForeColor))
+				this.Paint (g,bounds,source,rowNum,backBrush,foreBrush,false);
 		}
 
         protected override void Paint(Graphics g, Rectangle bounds, CurrencyManager source, int rowNum, bool alignToRight)
         {
-			this.Paint (g,bounds,source,rowNum,new SolidBrush (DataGridTableStyle.BackColor),new SolidBrush (DataGridTableStyle.ForeColor),alignToRight);
+			using (Brush backBrush = new SolidBrush (DataGridTableStyle.BackColor), foreBrush = new SolidBrush (DataGridTableStyle.ForeColor))
+				this.Paint (g,bounds,source,rowNum,backBrush,foreBrush,alignToRight);
 		}
 
         protected override void Paint(Graphics g, Rectangle bounds, CurrencyManager source, int rowNum, Brush backBrush, Brush foreBrush, bool alignToRight)

@@ -24,16 +24,15 @@ namespace myGrid
 		{
 			try
 			{
+				// The stream stays open, as the image reads from it for as long as it lives.
 				MemoryStream mStream = new MemoryStream(imageByte);
 				Image image = Image.FromStream(mStream); 
-				mStream.Close();
 				return image;
 			}
-			catch(Exception ex)
+			catch
 			{
-				// Bytes that are not a readable image give a message box and a blank cell. This
-				// happens on every repaint of that cell.
-				MessageBox.Show(ex.Message);
+				// Bytes that are not a readable image give a blank cell. No message is shown, as
+				// closing it would repaint the cell and show it again.
 				return null;
 			}
 		}
@@ -61,7 +60,10 @@ namespace myGrid
 			
 			// Draw image
 			if (image!=null)
-			g.DrawImage(image,bounds);
+			{
+				g.DrawImage(image,bounds);
+				image.Dispose();
+			}
 		}
 
         protected override void Paint(Graphics g, Rectangle bounds, CurrencyManager source, int rowNum)
@@ -72,7 +74,7 @@ namespace myGrid
         protected override void Paint(Graphics g, Rectangle bounds, CurrencyManager source, int rowNum, bool alignToRight)
 		{
 			// Background is always white here, not the table style colour.
-			SolidBrush backBrush=new SolidBrush(Color.White);
+			Brush backBrush=Brushes.White;
 			Paint(g, bounds, source, rowNum, backBrush, backBrush, alignToRight);
 		}
 

@@ -103,7 +103,7 @@ namespace myGrid
         protected override void Paint(Graphics g, Rectangle bounds, CurrencyManager source, int rowNum)
         {
            
-                SolidBrush b = new SolidBrush(Color.White);
+                Brush b = Brushes.White;
                 Paint(g, bounds, source, rowNum, b, b, false);
            
         }
@@ -111,7 +111,7 @@ namespace myGrid
         protected override void Paint(Graphics g, Rectangle bounds, CurrencyManager source, int rowNum, bool alignToRight)
         {
 
-                SolidBrush b = new SolidBrush(Color.White);
+                Brush b = Brushes.White;
                 Paint(g, bounds, source, rowNum, b, b, alignToRight);
             
         }
@@ -144,6 +144,8 @@ namespace myGrid
                 bounds.Left + (bounds.Width - pad) / 2,// Horizontal center in cell
                 bounds.Top + (bounds.Height - pad2) / 2,// Vertical center in cell
                 pad, pad2);
+            // The image list hands out a new copy of the image on each read.
+            img.Dispose();
 
             // Checking ppc for null means each repaint of the edited row adds the control and its
             // handlers only once.

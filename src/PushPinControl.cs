@@ -70,7 +70,7 @@ namespace myGrid
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
-			SolidBrush brush=new SolidBrush(Color.MidnightBlue);
+			Brush brush=Brushes.MidnightBlue;
 
 			Image image=null;
 
@@ -92,6 +92,8 @@ namespace myGrid
 
 			e.Graphics.DrawImage(image,(Bounds.Width-20)/2,2,
 				width,height);
+			// The image list hands out a new copy of the image on each read.
+			image.Dispose();
 		}
 
 		private void DoClick(object sender, System.EventArgs e)

@@ -97,6 +97,26 @@ namespace myGrid.Tests
         }
 
         [Fact]
+        public void ComboBoxRowGrowsToEveryLineOnADoubleClickOfItsBorder()
+        {
+            // myDataGrid keeps its row heights; a plain DataGrid fits the row to its cells.
+            DataGrid plain = new DataGrid();
+            DataGridComboBoxColumn column = Combo(ComboBoxStyle.DropDown);
+            column.MappingName = "Value";
+            table.Columns.Add("Value");
+            table.Rows.Add("Beijing\r\nShanghai\r\nGuangzhou");
+            DataGridTableStyle style = new DataGridTableStyle { MappingName = "T" };
+            style.GridColumnStyles.Add(column);
+            form = Ui.Show(plain, table, style);
+
+            Point border = new Point(plain.RowHeaderWidth / 2, plain.GetCellBounds(0, 0).Bottom);
+            Click(plain, border);
+            Click(plain, border, 0x0203);
+
+            Assert.True(plain.GetCellBounds(0, 0).Height >= 3 * plain.Font.Height);
+        }
+
+        [Fact]
         public void DateTimePickerColumnCommitsThePickedDateAndOffersNowForNoDate()
         {
             DataGridDateTimePickerColumn column = new DataGridDateTimePickerColumn();
@@ -141,11 +161,12 @@ namespace myGrid.Tests
         }
 
         // A user's left click, as the control's own message handling takes it: focus, then mouse-down.
-        private static void Click(Control control, Point point)
+        // The second click of a double click comes as WM_LBUTTONDBLCLK (0x0203).
+        private static void Click(Control control, Point point, int down = 0x0201)
         {
             MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
             IntPtr position = (IntPtr)((point.Y << 16) | point.X);
-            wndProc.Invoke(control, new object[] { Message.Create(control.Handle, 0x0201, (IntPtr)1, position) });
+            wndProc.Invoke(control, new object[] { Message.Create(control.Handle, down, (IntPtr)1, position) });
             wndProc.Invoke(control, new object[] { Message.Create(control.Handle, 0x0202, IntPtr.Zero, position) });
             Application.DoEvents();
         }
@@ -197,10 +218,19 @@ namespace myGrid.Tests
                 red.Save(stream, ImageFormat.Png);
                 bytes = stream.ToArray();
             }
-            Show(new DataGridImageColumn(), typeof(byte[]), bytes, DBNull.Value);
+            Bitmap shot = null;
+            // Bytes that are no image leave their cell blank, with no message in the paint.
+            var messages = Ui.Answer(() =>
+            {
+                Show(new DataGridImageColumn(), typeof(byte[]), bytes, DBNull.Value, new byte[] { 1, 2, 3 });
+                shot = Ui.Shot(grid);
+            }, message =>
+            {
+                grid.Visible = false;
+                message.DialogResult = DialogResult.OK;
+            });
 
-            Bitmap shot = Ui.Shot(grid);
-
+            Assert.Empty(messages);
             Assert.True(Ui.Any(shot, grid.GetCellBounds(0, 0), Ui.IsRed));
             Assert.False(Ui.Any(shot, grid.GetCellBounds(1, 0), Ui.IsRed));
         }

@@ -32,7 +32,7 @@ namespace myGrid.Tests
         }
 
         // The grid on a shown form, so that it lays out and paints as on screen.
-        public static Form Show(myDataGrid grid, object dataSource, DataGridTableStyle style = null)
+        public static Form Show(DataGrid grid, object dataSource, DataGridTableStyle style = null)
         {
             Form form = new Form { Width = 800, Height = 400 };
             grid.Dock = DockStyle.Fill;
