@@ -163,6 +163,7 @@ namespace myGrid
             int x = curX, y = curY;
             StringFormat fg = new StringFormat();
             fg.Alignment = StringAlignment.Center;
+            Font columnFont = new Font("宋体", 10, FontStyle.Bold);
 
             //打印列名
             for (num = curCol; num < dt.Columns.Count; num++)
@@ -174,7 +175,7 @@ namespace myGrid
                 {
                     continue;
                 }
-                if (num != 0)
+                if (num != curCol)
                     x += grid.TableStyles[0].GridColumnStyles[num - 1].Width;
                 wide = grid.TableStyles[0].GridColumnStyles[num].Width;
                 // A column that starts past the right margin begins the next band. The band's
@@ -185,9 +186,9 @@ namespace myGrid
                     nextFirstCol = num;
                     break;
                 }
-                g.FillRectangle(new SolidBrush(Color.White), x, y, wide, rowHeight);
+                g.FillRectangle(Brushes.White, x, y, wide, rowHeight);
                 g.DrawString(grid.TableStyles[0].GridColumnStyles[num].MappingName,
-                    new Font("宋体", 10, FontStyle.Bold), new SolidBrush(Color.Blue),
+                    columnFont, Brushes.Blue,
                     new Rectangle(x, y + 2, wide, rowHeight), fg);
                 g.DrawRectangle(Pens.Black, x, y, wide, rowHeight);
             }
@@ -198,7 +199,10 @@ namespace myGrid
             y = curY;
             wide = 0;
             //每行的输出
-            for (; rowId <= dt.Rows.Count - 1; rowId++)
+            // Rows are counted as the grid shows them, sorted and filtered, since grid[rowId, num]
+            // reads them there.
+            int rowCount = grid.BindingContext[grid.DataSource, grid.DataMember].Count;
+            for (; rowId <= rowCount - 1; rowId++)
             {
                 // printPageCount counts pages within the current band, so page k holds rows up to
                 // k * perPagerowNum - 1.
@@ -232,7 +236,7 @@ namespace myGrid
                     {
                         continue;
                     }
-                    if (num != 0)
+                    if (num != curCol)
                         x += grid.TableStyles[0].GridColumnStyles[num - 1].Width;
                     wide = grid.TableStyles[0].GridColumnStyles[num].Width;
                     if (x > e.MarginBounds.Right && num != curCol)
@@ -246,10 +250,12 @@ namespace myGrid
                         MemoryStream mStream = new MemoryStream((byte[])(grid[rowId, num]));
                         System.Drawing.Image image = System.Drawing.Image.FromStream(mStream);
                         g.DrawImage(image, new Rectangle(x, y, wide, rowHeight));
+                        image.Dispose();
+                        mStream.Close();
                     }
                     else
                         g.DrawString(grid[rowId, num].ToString(), printFont,
-                            new SolidBrush(Color.Black), new Rectangle(x, y + 3, wide, rowHeight),
+                            Brushes.Black, new Rectangle(x, y + 3, wide, rowHeight),
                             fg);
                     g.DrawRectangle(Pens.Black, x, y, wide, rowHeight);
                 }
@@ -268,21 +274,21 @@ namespace myGrid
                 switch (selectCondition.Length)
                 {
                     case 1:
-                        g.DrawString(selectCondition[0], f1, new SolidBrush(Color.Blue),
+                        g.DrawString(selectCondition[0], f1, Brushes.Blue,
                             new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), fg2);
                         break;
                     case 2:
-                        g.DrawString(selectCondition[0], f1, new SolidBrush(Color.Blue),
+                        g.DrawString(selectCondition[0], f1, Brushes.Blue,
                             new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), fg2);
-                        g.DrawString(selectCondition[1], f1, new SolidBrush(Color.Blue),
+                        g.DrawString(selectCondition[1], f1, Brushes.Blue,
                             new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), fg1);
                         break;
                     case 3:
-                        g.DrawString(selectCondition[0], f1, new SolidBrush(Color.Blue),
+                        g.DrawString(selectCondition[0], f1, Brushes.Blue,
                             new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), fg2);
-                        g.DrawString(selectCondition[1], f1, new SolidBrush(Color.Blue),
+                        g.DrawString(selectCondition[1], f1, Brushes.Blue,
                             new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), fg);
-                        g.DrawString(selectCondition[2], f1, new SolidBrush(Color.Blue),
+                        g.DrawString(selectCondition[2], f1, Brushes.Blue,
                             new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), fg1);
                         break;
 
@@ -293,22 +299,22 @@ namespace myGrid
             // Man and the date go one row height plus 5 below the last printed row.
             if (man != "")
             {
-                g.DrawString("制表：" + man, f1, new SolidBrush(Color.Black),
+                g.DrawString("制表：" + man, f1, Brushes.Black,
                     new Rectangle(e.MarginBounds.Left, y + rowHeight + 5, e.MarginBounds.Width, 25), fg2);
-                g.DrawString("日期：" + DateTime.Now.ToLongDateString(), f1, new SolidBrush(Color.Black),
+                g.DrawString("日期：" + DateTime.Now.ToLongDateString(), f1, Brushes.Black,
                     new Rectangle(e.MarginBounds.Left, y + rowHeight + 5, e.MarginBounds.Width, 25), fg1);
             }
             else
             {
                 string str = "日期：" + DateTime.Now.ToLongDateString();
-                g.DrawString(str, f1, new SolidBrush(Color.Black),
+                g.DrawString(str, f1, Brushes.Black,
                     new Rectangle(e.MarginBounds.Left, y + rowHeight + 5, e.MarginBounds.Width, 25), fg);
             }
             // This is the page total of one band, rounded up: 120 rows at 49 per page give 3.
-            int iPrintRowNum = (dt.Rows.Count % perPagerowNum == 0) ? (dt.Rows.Count / perPagerowNum) :
-                ((dt.Rows.Count / perPagerowNum) + 1);
+            int iPrintRowNum = (rowCount % perPagerowNum == 0) ? (rowCount / perPagerowNum) :
+                ((rowCount / perPagerowNum) + 1);
             string printN = "第" + printPageCount.ToString() + "页,共" + iPrintRowNum.ToString() + "页";
-            g.DrawString(printN, printFont, new SolidBrush(Color.Black),
+            g.DrawString(printN, printFont, Brushes.Black,
                 new Rectangle(e.MarginBounds.Left, e.MarginBounds.Bottom + 25, e.MarginBounds.Width, 25), fg);
             Font f = new Font("宋体", 18, FontStyle.Bold);
             // Without a title the grid caption is used, and it stays in the field for later pages
@@ -317,12 +323,12 @@ namespace myGrid
                 title = grid.CaptionText;
             if (title != "")
                 if (perPagePrintTitle)
-                    g.DrawString(title, f, new SolidBrush(Color.Blue),
+                    g.DrawString(title, f, Brushes.Blue,
                         new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 70, e.MarginBounds.Width, 50), fg);
                 else
                 {
                     if (printPageCount == 1)
-                        g.DrawString(title, f, new SolidBrush(Color.Blue),
+                        g.DrawString(title, f, Brushes.Blue,
                             new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 70, e.MarginBounds.Width, 50), fg);
                 }
             //如果有多的列需要输出
@@ -342,6 +348,8 @@ namespace myGrid
             }
 
             f.Dispose();
+            f1.Dispose();
+            columnFont.Dispose();
             fg.Dispose();
             fg1.Dispose();
             fg2.Dispose();

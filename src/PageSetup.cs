@@ -23,6 +23,7 @@ namespace myGrid {
 			}
 			p.PageSettings=storePageSetting;
 			p.ShowDialog();
+			p.Dispose();
 		}
 		
 	}

@@ -419,7 +419,7 @@ namespace myGrid
             }
             else//标题不存在
             {
-                if (this.selectCondition != null)
+                if (this.selectCondition != null && this.selectCondition.Length > 0)
                 {
                     // Without a title, the conditions become the first paragraph as plain text
                     // rather than a table, so the data table remains Tables.Item(1). start is the

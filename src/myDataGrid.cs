@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Printing;
 using System.IO;
+using System.Net;
 
 namespace myGrid
 {
@@ -202,7 +203,6 @@ namespace myGrid
         /// </summary>
         public void AutoColumnWidth()
         {
-            Graphics g = this.CreateGraphics();
             //如果TableStyles集合为空,则创建一个
             if (this.TableStyles.Count == 0)
                 this.CreateTableStyle();
@@ -220,6 +220,7 @@ namespace myGrid
             //如果取得数据源仍无效则返回
             if (dt == null)
                 return;
+            Graphics g = this.CreateGraphics();
             for(int j=0;j<this.TableStyles[0].GridColumnStyles.Count;j++)
             {
                 //获取列表头文字长度
@@ -236,6 +237,7 @@ namespace myGrid
                 //设置列宽：列宽取能容纳列单元格文字的最大长度
                 this.TableStyles[0].GridColumnStyles[j].Width = (int)maxlength+3;
             }
+            g.Dispose();
         }
         /// <summary>
         /// 方法CreateTableStyle 创建一个表格样式
@@ -310,14 +312,15 @@ namespace myGrid
                 return;
 
             int RowIndex;
-            if (this.DataSource == null || dt.Rows.Count == 0)
+            // The grid's rows are those of its view, which a filter may make fewer than the table's.
+            if (this.DataSource == null || BindingContext[this.DataSource, this.DataMember].Count == 0)
                 return;
             else
                 RowIndex = BindingContext[this.DataSource, this.DataMember].Count;
             //获取第1行数据上边沿与DataGrid顶边距离，以下语句主要解决：行号对不齐的问题（这种现象的出现是因为Collection没有包括CaptionText和表头栏的高度）
             intFirstRowTop = this.GetCellBounds(0, 0).Top;
             //获取在显示当前行号时需要计算或减少的行数
-            firstRowCount = (int)Math.Round(intFirstRowTop / ((double)(this.GetCellBounds(dt.Rows.Count - 1, 0).Top - intFirstRowTop + this.GetCellBounds(0, 0).Height) / (double)dt.Rows.Count));
+            firstRowCount = (int)Math.Round(intFirstRowTop / ((double)(this.GetCellBounds(RowIndex - 1, 0).Top - intFirstRowTop + this.GetCellBounds(0, 0).Height) / (double)RowIndex));
             if (this.CaptionVisible)
                 firstRowCount -= 2;
             else
@@ -341,12 +344,12 @@ namespace myGrid
                 // at x = 0. Example: header 35, text 15 gives x = (35 - 15) / 2 + 2 = 12.
                 if (RowHeaderWidth > RowNumberWidth + 4)
                 {
-                    e.Graphics.DrawString(intRow.ToString(), Font, new SolidBrush(Color.Black), ((RowHeaderWidth - RowNumberWidth) / 2)+2, intRowTop);
+                    e.Graphics.DrawString(intRow.ToString(), Font, Brushes.Black, ((RowHeaderWidth - RowNumberWidth) / 2)+2, intRowTop);
                 }
                 else
                 {
                     RowHeaderWidth = RowNumberWidth;
-                    e.Graphics.DrawString(intRow.ToString(), Font, new SolidBrush(Color.Black), 0, intRowTop);
+                    e.Graphics.DrawString(intRow.ToString(), Font, Brushes.Black, 0, intRowTop);
                 }
             }
         }
@@ -369,7 +372,7 @@ namespace myGrid
                     if (DataSource is DataTable)
                     {
                         dt = (DataTable)DataSource;
-                        dv = ((DataTable)DataSource).DefaultView;
+                        dv = (DataView)((CurrencyManager)BindingContext[DataSource, DataMember]).List;
                     }
                     else if (DataSource is DataView)
                     {
@@ -382,14 +385,17 @@ namespace myGrid
                         dv = null;
                     }
                 else
-                    dv = dt.DefaultView;
-                if (dt == null || dt.Rows.Count == 0)
+                    dv = (DataView)((CurrencyManager)BindingContext[DataSource, DataMember]).List;
+                // dv is the view the grid shows, sorted and filtered, so grid row j is dv[j]. The
+                // table's DefaultView may be another: Mono makes a new one when the table joins a
+                // DataSet, as the exports do.
+                if (dt == null || dv.Count == 0)
                     return;
                 intFirstRowTop = GetCellBounds(0, 0).Top;
                 int intRowCount = dt.Rows.Count;
                 // This is the same start-row estimate as in DrawRowNumber, after the same
                 // zero-row check.
-                firstRowCount = (int)Math.Round(intFirstRowTop / ((double)(GetCellBounds(dt.Rows.Count - 1, 0).Top - intFirstRowTop + GetCellBounds(0, 0).Height) / (double)dt.Rows.Count));
+                firstRowCount = (int)Math.Round(intFirstRowTop / ((double)(GetCellBounds(dv.Count - 1, 0).Top - intFirstRowTop + GetCellBounds(0, 0).Height) / (double)dv.Count));
                 if (CaptionVisible)
                     firstRowCount -= 2;
                 else
@@ -402,15 +408,15 @@ namespace myGrid
                 if (redFontCondition != null)
                 {
                     // Select runs on the underlying table rather than the view. The loop below
-                    // matches each result by reference against dt.Rows and uses that index j as
-                    // the grid row in GetCellBounds.
+                    // matches each result by reference against the view's rows and uses that
+                    // index j as the grid row in GetCellBounds.
                     rows = dv.Table.Select(redFontCondition);
                     //检查是否有满足条件的行
                     for (int i = 0; i < rows.Length; i++)
                     {
                         //查找DataGrid中相应的行，使它能以红色文字显示
-                        for (int j = firstRowCount; j < dt.Rows.Count; j++)
-                            if (dt.Rows[j] == rows[i])
+                        for (int j = firstRowCount; j < dv.Count; j++)
+                            if (dv[j].Row == rows[i])
                             {
                                 //处理当前行
                                 for (int k = 0; k < TableStyles[0].GridColumnStyles.Count; k++)
@@ -427,7 +433,8 @@ namespace myGrid
                                         e.Graphics.FillRectangle(brush, rect);
                                         brush.Color = Color.Red;
                                         RectangleF rectF = new RectangleF(rect.X, rect.Y + 2, rect.Width, rect.Height - 2);
-                                        e.Graphics.DrawString(dt.Rows[j][TableStyles[0].GridColumnStyles[k].MappingName].ToString(), this.Font, brush, rectF);
+                                        e.Graphics.DrawString(dv[j][TableStyles[0].GridColumnStyles[k].MappingName].ToString(), this.Font, brush, rectF);
+                                        brush.Dispose();
                                     }
                                     else if (redFontFieldName != null)
                                     {
@@ -443,12 +450,13 @@ namespace myGrid
                                                 e.Graphics.FillRectangle(brush, rect);
                                                 brush.Color = Color.Red;
                                                 RectangleF rectF = new RectangleF(rect.X, rect.Y + 2, rect.Width, rect.Height - 2);
-                                                e.Graphics.DrawString(dt.Rows[j][TableStyles[0].GridColumnStyles[k].MappingName].ToString(), this.Font, brush, rectF);
+                                                e.Graphics.DrawString(dv[j][TableStyles[0].GridColumnStyles[k].MappingName].ToString(), this.Font, brush, rectF);
+                                                brush.Dispose();
                                                 break;//不再检查后续字段
                                             }
                                     }
                                 }
-                                // A DataRow reference appears once in dt.Rows, so the search stops
+                                // A DataRow reference appears once in the view, so the search stops
                                 // at the first match.
                                 break;//不再检查后续行
                             }
@@ -458,7 +466,7 @@ namespace myGrid
                 {
                     //用此法改变字体：用红色打印功能只打印特定条件下的特定列，而且用红色打印，最好用两个属性表明信息。
                     //处理行变化且符合特定列
-                    for (int i = firstRowCount; i < dt.Rows.Count; i++)
+                    for (int i = firstRowCount; i < dv.Count; i++)
                         for (int j = 0; j < TableStyles[0].GridColumnStyles.Count; j++)
                         {
                             string[] strFields = redFontFieldName.Split(' ');
@@ -470,7 +478,8 @@ namespace myGrid
                                     e.Graphics.FillRectangle(brush, rect);
                                     brush.Color = Color.Red;
                                     RectangleF rectF = new RectangleF(rect.X, rect.Y + 2, rect.Width, rect.Height - 2);
-                                    e.Graphics.DrawString(dt.Rows[i][TableStyles[0].GridColumnStyles[j].MappingName].ToString(), this.Font, brush, rectF);
+                                    e.Graphics.DrawString(dv[i][TableStyles[0].GridColumnStyles[j].MappingName].ToString(), this.Font, brush, rectF);
+                                    brush.Dispose();
                                     break;//不再检查后续字段：一行数据不会有归属2个字段
                                 }
                         }
@@ -591,6 +600,7 @@ namespace myGrid
             psd.PageSettings = pageSetting;
             if (psd.ShowDialog() == DialogResult.OK)
                 pageSetting = psd.PageSettings;
+            psd.Dispose();
         }
         /// <summary>
         /// 方法ExportExcel 导出Excel
@@ -671,8 +681,8 @@ namespace myGrid
                 ea.SetCellText(dt, 4, 1, true);
                 // The footer sits at Rows.Count + 5, leaving one blank row after the data. With 10
                 // rows, data fills rows 4–13 and the footer is row 15. Author and date appear only
-                // when a title is set; otherwise the date spans every column.
-                if (title != "")
+                // when Man is set; otherwise the date spans every column.
+                if (man != "")
                 {
                     // Four or more columns put the author in columns 1–2 and the date in the last
                     // two. Three columns use the first and third cells.
@@ -760,8 +770,10 @@ namespace myGrid
                 }
                 if (sfd.FileName != "")
                 {
-                    // WriteXml uses DataSetName as the root element name.
-                    ds.DataSetName = title;
+                    // WriteXml uses DataSetName as the root element name. A DataSet takes no empty
+                    // name, so without a title the set keeps its own.
+                    if (title != "")
+                        ds.DataSetName = title;
                     ds.WriteXml(sfd.FileName);
                     MessageBox.Show("数据已经导出到Xml文件中！");
                 }
@@ -820,30 +832,30 @@ namespace myGrid
             streamWriter.WriteLine("<html>");
             streamWriter.WriteLine("<head>");
             streamWriter.WriteLine("<title>");
-            streamWriter.WriteLine(title);
+            streamWriter.WriteLine(WebUtility.HtmlEncode(title));
             streamWriter.WriteLine("</title>");
             // StreamWriter defaults to UTF-8, which matches the declared charset.
             streamWriter.WriteLine("<meta http-equiv=\"Content-Type\" content=\"text/html; charset=UTF-8\">");
             streamWriter.WriteLine("</head>");
             streamWriter.WriteLine("<body>");
-            streamWriter.WriteLine("<center><font=宋体 size=6><b>" + title + "</b></font></center><br>");
+            streamWriter.WriteLine("<center><font=宋体 size=6><b>" + WebUtility.HtmlEncode(title) + "</b></font></center><br>");
             if (this.selectCondition != null)
             {
                 switch (selectCondition.Length)
                 {
                     case 1:
                         streamWriter.WriteLine("<font=宋体 size=4><b>");
-                        streamWriter.WriteLine(selectCondition[0]);
+                        streamWriter.WriteLine(WebUtility.HtmlEncode(selectCondition[0]));
                         streamWriter.WriteLine("</font></b>");
                         break;
                     case 2:
                         streamWriter.WriteLine("<font=宋体 size=4><b>");
-                        streamWriter.WriteLine(selectCondition[0] + "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;" + selectCondition[1]);
+                        streamWriter.WriteLine(WebUtility.HtmlEncode(selectCondition[0]) + "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;" + WebUtility.HtmlEncode(selectCondition[1]));
                         streamWriter.WriteLine("</font></b>");
                         break;
                     case 3:
                         streamWriter.WriteLine("<font=宋体 size=4><b>");
-                        streamWriter.WriteLine(selectCondition[0] + "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;" + selectCondition[1] + "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;" + selectCondition[2]);
+                        streamWriter.WriteLine(WebUtility.HtmlEncode(selectCondition[0]) + "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;" + WebUtility.HtmlEncode(selectCondition[1]) + "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;" + WebUtility.HtmlEncode(selectCondition[2]));
                         streamWriter.WriteLine("</font></b>");
                         break;
                 }
@@ -857,7 +869,7 @@ namespace myGrid
                 int i;
                 // i holds the last column index, and the data rows below reuse it as their bound.
                 for (c = 0, i = ds.Tables[d].Columns.Count - 1; c <= i; c++)
-                    streamWriter.Write("<td>{0}</td>", ds.Tables[d].Columns[c].ColumnName);
+                    streamWriter.Write("<td>{0}</td>", WebUtility.HtmlEncode(ds.Tables[d].Columns[c].ColumnName));
                 streamWriter.WriteLine("</tr>");
                 for (int r = 0, j = ds.Tables[d].Rows.Count - 1; r <= j; r++)
                 {
@@ -865,7 +877,7 @@ namespace myGrid
                     for (c = 0; c <= i; c++)
                     {
                         string strValue;
-                        strValue = ds.Tables[d].Rows[r][c].ToString();
+                        strValue = WebUtility.HtmlEncode(ds.Tables[d].Rows[r][c].ToString());
                         // Empty values become &nbsp; so the cell keeps its border when rendered.
                         streamWriter.Write("<td>{0}</td>", (strValue == "" ? "&nbsp;" : strValue));
                     }
@@ -874,7 +886,7 @@ namespace myGrid
                 streamWriter.WriteLine("</table>");
                 streamWriter.WriteLine("<br>");
                 streamWriter.WriteLine("<font=宋体 size=4> <b>");
-                streamWriter.WriteLine("制表：" + man + "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;日期：" + DateTime.Now.ToLongDateString());
+                streamWriter.WriteLine("制表：" + WebUtility.HtmlEncode(man) + "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;日期：" + DateTime.Now.ToLongDateString());
                 streamWriter.WriteLine("</b></font>");
             }
             streamWriter.WriteLine("</body>");

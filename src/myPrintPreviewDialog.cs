@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using Excel = Microsoft.Office.Interop.Excel;
 using System.IO;
+using System.Net;
 
 namespace myGrid
 {
@@ -177,14 +178,16 @@ namespace myGrid
                     // refers to this new set.
                     ds.Tables.Add(dt);
                 }
-                // The extension check is case-sensitive, so "report.Xml" is written as XML while
-                // "report.xml" goes to the HTML branch.
+                // The extension check ignores case, so "report.Xml" and "report.xml" are both
+                // written as XML; any other name goes to the HTML branch.
                 if (sfd.FileName != "")
-                    if (sfd.FileName.Substring(sfd.FileName.Length - 3) == "Xml")
+                    if (sfd.FileName.Substring(sfd.FileName.Length - 3).ToLower() == "xml")
                     {
                         // This renames the owning DataSet too, and WriteXml uses that name as the
-                        // root element.
-                        ds.DataSetName = title;
+                        // root element. A DataSet takes no empty name, so without a title the set
+                        // keeps its own.
+                        if (title != "")
+                            ds.DataSetName = title;
                         ds.WriteXml(sfd.FileName);
                         MessageBox.Show("数据已经导出到Xml文件中！");
                     }
@@ -219,29 +222,29 @@ namespace myGrid
             sw.WriteLine("<html>");
             sw.WriteLine("<head>");
             sw.WriteLine("<title>");
-            sw.WriteLine(title);
+            sw.WriteLine(WebUtility.HtmlEncode(title));
             sw.WriteLine("</title>");
             sw.WriteLine("<meta http-equiv=\"Content-Type\" content=\"text/html; charset=UTF-8\">");
             sw.WriteLine("</head>");
             sw.WriteLine("<body>");
-            sw.WriteLine("<center><font=宋体 size=6><b>" + title + "</b></font></center><br>");
+            sw.WriteLine("<center><font=宋体 size=6><b>" + WebUtility.HtmlEncode(title) + "</b></font></center><br>");
             // Null or empty conditions write nothing; the setter keeps the count between 0 and 3.
             switch (selectCondition == null ? 0 : selectCondition.Length)
             {
                 case 1:
                     sw.WriteLine("<font=宋体 size=4><b>");
-                    sw.WriteLine(selectCondition[0]);
+                    sw.WriteLine(WebUtility.HtmlEncode(selectCondition[0]));
                     sw.WriteLine("</font></b>");
                     break;
                 case 2:
                     sw.WriteLine("<font=宋体 size=4><b>");
-                    sw.WriteLine(selectCondition[0] +"&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;"+selectCondition[1]);
+                    sw.WriteLine(WebUtility.HtmlEncode(selectCondition[0]) +"&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;"+WebUtility.HtmlEncode(selectCondition[1]));
                     sw.WriteLine("</font></b>");
                     break;
                 case 3:
                     sw.WriteLine("<font=宋体 size=4><b>");
-                    sw.WriteLine(selectCondition[0] + "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;"
-                        + selectCondition[1] + "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;"+selectCondition[2]);
+                    sw.WriteLine(WebUtility.HtmlEncode(selectCondition[0]) + "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;"
+                        + WebUtility.HtmlEncode(selectCondition[1]) + "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;"+WebUtility.HtmlEncode(selectCondition[2]));
                     sw.WriteLine("</font></b>");
                     break;
             }
@@ -252,7 +255,7 @@ namespace myGrid
                 sw.WriteLine("<tr>");
 
                 for (int j = 0; j <= ds.Tables[i].Columns.Count - 1; j++)
-                    sw.Write("<td>{0}</td>", ds.Tables[i].Columns[j].ColumnName);
+                    sw.Write("<td>{0}</td>", WebUtility.HtmlEncode(ds.Tables[i].Columns[j].ColumnName));
                 sw.WriteLine("</tr>");
 
                 for (int n = 0; n <= ds.Tables[i].Rows.Count - 1; n++)
@@ -261,7 +264,7 @@ namespace myGrid
                     
                     for (int m = 0; m <= ds.Tables[i].Columns.Count - 1; m++)
                     {
-                        string str = ds.Tables[i].Rows[n][m].ToString();
+                        string str = WebUtility.HtmlEncode(ds.Tables[i].Rows[n][m].ToString());
                         // An empty value becomes a non-breaking space so the bordered table still
                         // draws that cell.
                         sw.Write("<td>{0}</td>", str == "" ? "&nbsp;" : str);
@@ -271,7 +274,7 @@ namespace myGrid
                 sw.WriteLine("</table>");
                 sw.WriteLine("<br>");
                 sw.WriteLine("<font=宋体 size=4> <b>");
-                sw.WriteLine("制表："+man+"&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;日期："+DateTime.Now.ToLongDateString() );
+                sw.WriteLine("制表："+WebUtility.HtmlEncode(man)+"&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;日期："+DateTime.Now.ToLongDateString() );
                 sw.WriteLine("</b></font>");
             }
 
@@ -349,9 +352,9 @@ namespace myGrid
                     for (int j = 1; j <= dt.Columns.Count; j++)
                         ea.SetCellText(3, j, dt.Columns[j - 1].ColumnName.ToString(), true);//设置表格列头：
                     ea.SetCellText(dt, 4, 1, true);
-                    // The preparer is written only when a title is set. With no title, the date
-                    // alone spans the whole footer row.
-                    if (title != "")
+                    // The preparer is written only when Man is set. Without it, the date alone
+                    // spans the whole footer row.
+                    if (man != "")
                     {
                         if (dt.Columns.Count >= 4)
                         {

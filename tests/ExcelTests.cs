@@ -56,17 +56,17 @@ namespace myGrid.Tests
         }
 
         [Theory]
-        [InlineData("T", 5, "1 4")]
-        [InlineData("T", 3, "1 3")]
-        [InlineData("T", 2, "1 2")]
-        [InlineData("T", 1, "1")]
+        [InlineData("M", 5, "1 4")]
+        [InlineData("M", 3, "1 3")]
+        [InlineData("M", 2, "1 2")]
+        [InlineData("M", 1, "1")]
         [InlineData("", 4, "1")]
-        public void FooterStandsAfterOneBlankRow(string title, int columns, string filled)
+        public void FooterStandsAfterOneBlankRow(string man, int columns, string filled)
         {
-            string[] footer = Export(3, columns, title, "M")[3 + 4];
+            string[] footer = Export(3, columns, "", man)[3 + 4];
 
             Assert.Equal(filled, Filled(footer));
-            Assert.Equal(title != "", footer[0].StartsWith("制表：M"));
+            Assert.Equal(man != "", footer[0].StartsWith("制表：M"));
             Assert.Contains("日期：", string.Join("", footer));
         }
 

@@ -32,6 +32,17 @@ namespace myGrid.Tests
             }
         }
 
+        // The cells of the first three rows that show red, e.g. "1A 1B".
+        private string RedCells()
+        {
+            Bitmap shot = Ui.Shot(grid);
+            var cells = from row in Enumerable.Range(0, 3)
+                        from column in Enumerable.Range(0, 2)
+                        where Ui.Any(shot, grid.GetCellBounds(row, column), Ui.IsRed)
+                        select row + "AB".Substring(column, 1);
+            return string.Join(" ", cells);
+        }
+
         [Theory]
         [InlineData("A = 'A1'", null, "1A 1B")]
         [InlineData(null, "B", "0B 1B 2B")]
@@ -44,24 +55,42 @@ namespace myGrid.Tests
                 grid.RedFontCondition = condition;
                 grid.RedFontFieldName = fields;
 
-                Bitmap shot = Ui.Shot(grid);
-
-                var cells = from row in Enumerable.Range(0, 3)
-                            from column in Enumerable.Range(0, 2)
-                            where Ui.Any(shot, grid.GetCellBounds(row, column), Ui.IsRed)
-                            select row + "AB".Substring(column, 1);
-                Assert.Equal(red, string.Join(" ", cells));
+                Assert.Equal(red, RedCells());
             }
         }
 
-        [Fact]
-        public void EmptyTableShowsWithNoMessage()
+        // The grid shows the rows of its view: sorted as by a header click, or filtered.
+        [Theory]
+        [InlineData("A DESC", "", "0A 0B")]
+        [InlineData("", "A <> 'A0'", "1A 1B")]
+        public void RedFontPaintsTheRowsWhereTheViewShowsThem(string sort, string filter, string red)
         {
+            DataTable table = Ui.Table(3, "A", "B");
+            table.DefaultView.Sort = sort;
+            object source = filter == "" ? (object)table : new DataView(table, filter, "", DataViewRowState.CurrentRows);
+            using (Ui.Show(grid, source))
+            {
+                grid.CurrentCell = new DataGridCell(0, 0);
+                grid.RedFontCondition = "A = 'A2'";
+                // The exports put the table in a DataSet.
+                new DataSet().Tables.Add(table);
+
+                Assert.Equal(red, RedCells());
+            }
+        }
+
+        [Theory]
+        [InlineData(0, null)]
+        [InlineData(2, "A = 'none'")]
+        public void EmptyTableOrViewShowsWithNoMessage(int rows, string filter)
+        {
+            DataTable table = Ui.Table(rows, "A", "B");
+            object source = filter == null ? (object)table : new DataView(table, filter, "", DataViewRowState.CurrentRows);
             grid.RedFontCondition = "A = 'A1'";
             grid.IsShowRowNumber = true;
             List<Form> messages = Ui.Answer(() =>
             {
-                using (Ui.Show(grid, Ui.Table(0, "A", "B")))
+                using (Ui.Show(grid, source))
                     Ui.Shot(grid);
             }, form =>
             {
@@ -120,16 +149,18 @@ namespace myGrid.Tests
             Assert.Equal(new[] { "a" }, grid.SelectCondition);
         }
 
-        [Fact]
-        public void ExportXmlWritesTheTableUnderTheTitle()
+        [Theory]
+        [InlineData("Sales", "Sales")]
+        [InlineData("", "NewDataSet")]
+        public void ExportXmlWritesTheTableUnderTheTitle(string title, string rootName)
         {
             string file = Ui.TempFile(".Xml");
-            grid.Title = "Sales";
+            grid.Title = title;
             using (Ui.Show(grid, Ui.Table(2, 2)))
                 Ui.Answer(grid.ExportXml, Ui.SaveAs(file));
 
             XElement root = XDocument.Load(file).Root;
-            Assert.Equal("Sales", root.Name.LocalName);
+            Assert.Equal(rootName, root.Name.LocalName);
             Assert.Equal(new[] { "B0", "B1" }, root.Elements("T").Select(row => row.Element("B").Value));
         }
 
@@ -139,19 +170,20 @@ namespace myGrid.Tests
             string file = Ui.TempFile(".Html");
             DataTable table = Ui.Table(2, 2);
             table.Rows[1][0] = "";
+            table.Rows[1][1] = "<b>B1</b>";
             grid.Title = "Sales";
-            grid.Man = "Li";
-            grid.SelectCondition = new[] { "Year 2026" };
+            grid.Man = "Li & Wang";
+            grid.SelectCondition = new[] { "Year < 2026" };
             using (Ui.Show(grid, table))
                 Ui.Answer(grid.ExportHtml, Ui.SaveAs(file));
 
             string html = File.ReadAllText(file);
             Assert.Contains("<title>\nSales\n</title>", html.Replace("\r", ""));
-            Assert.Contains("Year 2026", html);
+            Assert.Contains("Year &lt; 2026", html);
             Assert.Contains("<td>A</td><td>B</td>", html);
             Assert.Contains("<td>A0</td><td>B0</td>", html);
-            Assert.Contains("<td>&nbsp;</td><td>B1</td>", html);
-            Assert.Contains("制表：Li", html);
+            Assert.Contains("<td>&nbsp;</td><td>&lt;b&gt;B1&lt;/b&gt;</td>", html);
+            Assert.Contains("制表：Li &amp; Wang", html);
         }
 
         [Fact]

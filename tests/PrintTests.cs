@@ -1,4 +1,6 @@
 using System;
+using System.Data;
+using System.Drawing;
 using System.Diagnostics;
 using System.Drawing.Printing;
 using System.IO;
@@ -6,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Xunit;
 
 namespace myGrid.Tests
@@ -35,13 +38,13 @@ namespace myGrid.Tests
         }
 
         // The pages the grid's print document makes, as a preview would show them.
-        private static int Pages(myDataGrid grid)
+        private static Bitmap[] Pages(myDataGrid grid)
         {
             DataGridPrintDocument document = new DataGridPrintDocument(grid);
             PreviewPrintController preview = new PreviewPrintController();
             document.PrintController = preview;
             document.Print();
-            return preview.GetPreviewPageInfo().Length;
+            return preview.GetPreviewPageInfo().Select(page => (Bitmap)page.Image).ToArray();
         }
 
         [Fact]
@@ -72,7 +75,9 @@ namespace myGrid.Tests
         {
             myDataGrid grid = new myDataGrid { Title = "Sales" };
             string xml = Ui.TempFile(".Xml"), html = Ui.TempFile(".Html");
-            using (Ui.Show(grid, Ui.Table(2, 2)))
+            DataTable table = Ui.Table(2, 2);
+            table.Rows[1][1] = "<B1>";
+            using (Ui.Show(grid, table))
             {
                 string output = Ui.Output(() => Ui.Answer(grid.PrintPreview, form =>
                 {
@@ -93,8 +98,28 @@ namespace myGrid.Tests
                 Assert.Equal("A0\tB0", lines[3]);
                 Assert.Contains("A\tB", lines.Skip(6));
                 Assert.StartsWith("<?xml", File.ReadAllText(xml));
-                Assert.Contains("<td>B1</td>", File.ReadAllText(html));
+                Assert.Contains("<td>&lt;B1&gt;</td>", File.ReadAllText(html));
             }
+        }
+
+        [Fact]
+        public void PreviewExportsXmlToALowerCaseXmlNameWithNoTitle()
+        {
+            myDataGrid grid = new myDataGrid();
+            string xml = Ui.TempFile(".xml");
+            using (Ui.Show(grid, Ui.Table(2, 2)))
+                Ui.Answer(grid.PrintPreview, form =>
+                {
+                    if (form is myPrintPreviewDialog)
+                    {
+                        Press(Tools(form), 11);
+                        Close(form);
+                    }
+                    else
+                        Ui.SaveAs(xml)(form);
+                });
+
+            Assert.Equal(new[] { "B0", "B1" }, XDocument.Load(xml).Root.Elements("T").Select(row => row.Element("B").Value));
         }
 
         [Fact]
@@ -107,7 +132,7 @@ namespace myGrid.Tests
             using (Ui.Show(grid, Ui.Table(70, 3)))
             {
                 Ui.Answer(grid.Print, Ui.Accept);
-                Assert.Equal(2, Pages(grid));
+                Assert.Equal(2, Pages(grid).Length);
             }
 
             string pdf = null;
@@ -166,13 +191,19 @@ namespace myGrid.Tests
             myDataGrid grid = new myDataGrid();
             using (Ui.Show(grid, Ui.Table(70, 3)))
             {
-                Assert.Equal(2, Pages(grid));
+                Assert.Equal(2, Pages(grid).Length);
+                // A view that shows fewer rows than its table prints the rows it shows.
+                grid.DataSource = new DataView(Ui.Table(70, 3), "A LIKE 'A1*'", "", DataViewRowState.CurrentRows);
+                Assert.Single(Pages(grid));
 
                 grid.DataSource = Ui.Table(5, 3);
                 grid.CreateTableStyle();
                 foreach (DataGridColumnStyle column in grid.TableStyles[0].GridColumnStyles)
                     column.Width = 2000;
-                Assert.Equal(3, Pages(grid));
+                Bitmap[] pages = Pages(grid);
+                Assert.Equal(3, pages.Length);
+                // Each band's first column starts at the left margin.
+                Assert.All(pages, page => Assert.Equal(Color.Black.ToArgb(), page.GetPixel(100, 110).ToArgb()));
             }
         }
     }
