@@ -19,6 +19,7 @@ namespace myGrid
 		private DataGridPushPinColumn dppc;
 		private CurrencyManager dataSource;
 		private int rowNum;
+		private Image image1,image2;
 
 		public PushPinControl(bool Pval,DataGridPushPinColumn pdppc, CurrencyManager pdataSource, 
 			int prowNum)
@@ -30,8 +31,8 @@ namespace myGrid
 
 			// Both icons load from the tb folder beside the executable; a missing file throws
 			// here.
-			Image image1=Image.FromFile(Application.StartupPath + "/tb/true.ico");
-			Image image2=Image.FromFile(Application.StartupPath + "/tb/false.ico");
+			image1=Image.FromFile(Application.StartupPath + "/tb/true.ico");
+			image2=Image.FromFile(Application.StartupPath + "/tb/false.ico");
 
 			val=Pval;
 
@@ -55,6 +56,19 @@ namespace myGrid
             
 			this.Click += new System.EventHandler(this.DoClick);
 			this.Leave +=new System.EventHandler(this.DoLeave);
+		}
+
+		// The image list draws from the loaded icons for as long as it is used, so they are
+		// released with the control.
+		protected override void Dispose(bool disposing)
+		{
+			if(disposing)
+			{
+				imgL.Dispose();
+				image1.Dispose();
+				image2.Dispose();
+			}
+			base.Dispose(disposing);
 		}
 
 		public ImageList ImageList{
