@@ -220,19 +220,19 @@ namespace myGrid
 			}              
 		}
 
-		private void PaintText(Graphics g, string text, Rectangle rect, bool alingToRight)
+		private void PaintText(Graphics g, string text, Rectangle rect, bool alignToRight)
 		{
 			Brush backBrush = new SolidBrush (this.DataGridTableStyle.BackColor);
 			Brush foreBrush = new SolidBrush (DataGridTableStyle.ForeColor);
-			PaintText(g, text,rect, backBrush, foreBrush, alingToRight);
+			PaintText(g, text,rect, backBrush, foreBrush, alignToRight);
 			backBrush.Dispose();
 			foreBrush.Dispose();
 		}
 
-		private void PaintText(Graphics g, string text, Rectangle rect, Brush backBrush, Brush foreBrush, bool alingToRight)
+		private void PaintText(Graphics g, string text, Rectangle rect, Brush backBrush, Brush foreBrush, bool alignToRight)
    		{
 			System.Drawing.StringFormat format = new StringFormat();
-   			if (alingToRight)
+   			if (alignToRight)
            		format.FormatFlags = StringFormatFlags.DirectionRightToLeft;
            	// Set horizontal alignment of the column text
            	switch (this.Alignment)
@@ -287,12 +287,12 @@ namespace myGrid
 		protected override int GetPreferredHeight (Graphics g, object value)
 		{
 			// Each search starts 2 characters after the last line break found, so -2 starts at 0.
-			int vertuallineNum =-2;
+			int lineBreakIndex =-2;
 			int lineNum=0;
 			string text =GetText (value);
-			while (vertuallineNum != -1)
+			while (lineBreakIndex != -1)
 			{
-				vertuallineNum = text.IndexOf ("\r\n",vertuallineNum + 2);
+				lineBreakIndex = text.IndexOf ("\r\n",lineBreakIndex + 2);
 				lineNum++;
 			}
             // Each line takes the font height, and PaintText draws the text 3 pixels down.
