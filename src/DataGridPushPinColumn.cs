@@ -29,11 +29,11 @@ namespace myGrid
 
             // Image.FromFile throws if either icon file is missing under the startup folder, so
             // the column cannot be created without them.
-            Image t = Image.FromFile(Application.StartupPath + "/tb/true.ico");
-            Image f = Image.FromFile(Application.StartupPath + "/tb/false.ico");
+            Image trueImage = Image.FromFile(Application.StartupPath + "/tb/true.ico");
+            Image falseImage = Image.FromFile(Application.StartupPath + "/tb/false.ico");
             // Order matters: Paint takes index 0 for true and index 1 for false.
-            imgL.Images.Add(t);
-            imgL.Images.Add(f);
+            imgL.Images.Add(trueImage);
+            imgL.Images.Add(falseImage);
 
 
             editRow = -1;
@@ -135,15 +135,15 @@ namespace myGrid
 
 
             g.FillRectangle(backBrush, bounds);
-            int pad = 20;
+            int width = 20;
             if (bounds.Width < 20)
-                pad = bounds.Width;
+                width = bounds.Width;
             // For a 100x22 cell the image is 20x18, drawn at Left+40, Top+2.
-            int pad2 = bounds.Height - 4;
+            int height = bounds.Height - 4;
             g.DrawImage(img,
-                bounds.Left + (bounds.Width - pad) / 2,// Horizontal center in cell
-                bounds.Top + (bounds.Height - pad2) / 2,// Vertical center in cell
-                pad, pad2);
+                bounds.Left + (bounds.Width - width) / 2,// Horizontal center in cell
+                bounds.Top + (bounds.Height - height) / 2,// Vertical center in cell
+                width, height);
             // The image list hands out a new copy of the image on each read.
             img.Dispose();
 

@@ -19,7 +19,7 @@ namespace myGrid
 		private DataGridPushPinColumn dppc;
 		private CurrencyManager dataSource;
 		private int rowNum;
-		private Image image1,image2;
+		private Image trueImage,falseImage;
 
 		public PushPinControl(bool Pval,DataGridPushPinColumn pdppc, CurrencyManager pdataSource, 
 			int prowNum)
@@ -31,8 +31,8 @@ namespace myGrid
 
 			// Both icons load from the tb folder beside the executable; a missing file throws
 			// here.
-			image1=Image.FromFile(Application.StartupPath + "/tb/true.ico");
-			image2=Image.FromFile(Application.StartupPath + "/tb/false.ico");
+			trueImage=Image.FromFile(Application.StartupPath + "/tb/true.ico");
+			falseImage=Image.FromFile(Application.StartupPath + "/tb/false.ico");
 
 			val=Pval;
 
@@ -40,8 +40,8 @@ namespace myGrid
 
 			// Order matters: index 0 is the true icon and index 1 the false icon, as OnPaint
 			// expects.
-			imgL.Images.Add(image1);
-			imgL.Images.Add(image2);
+			imgL.Images.Add(trueImage);
+			imgL.Images.Add(falseImage);
 
 			imgL.TransparentColor=Color.Transparent;
 
@@ -65,8 +65,8 @@ namespace myGrid
 			if(disposing)
 			{
 				imgL.Dispose();
-				image1.Dispose();
-				image2.Dispose();
+				trueImage.Dispose();
+				falseImage.Dispose();
 			}
 			base.Dispose(disposing);
 		}
