@@ -148,7 +148,7 @@ namespace myGrid
             Graphics g = e.Graphics;
             printPageCount++;
 
-            int num;
+            int col;
             int wide;
             //打印起点，与页面边界的左与上．
             int curX = e.MarginBounds.Left;
@@ -161,35 +161,35 @@ namespace myGrid
             int rowHeight = rowHeaderHeight + 2;
             //每次打印一个Cell的X，Y坐标。
             int x = curX, y = curY;
-            StringFormat fg = new StringFormat();
-            fg.Alignment = StringAlignment.Center;
+            StringFormat centerFormat = new StringFormat();
+            centerFormat.Alignment = StringAlignment.Center;
             Font columnFont = new Font("宋体", 10, FontStyle.Bold);
 
             //打印列名
-            for (num = curCol; num < dt.Columns.Count; num++)
+            for (col = curCol; col < dt.Columns.Count; col++)
             {
                 // Column styles are indexed by DataTable column position, so the first table style
                 // must list one style per column in the same order. Width-0 columns are hidden and
                 // skipped.
-                if (grid.TableStyles[0].GridColumnStyles[num].Width == 0)
+                if (grid.TableStyles[0].GridColumnStyles[col].Width == 0)
                 {
                     continue;
                 }
-                if (num != curCol)
-                    x += grid.TableStyles[0].GridColumnStyles[num - 1].Width;
-                wide = grid.TableStyles[0].GridColumnStyles[num].Width;
+                if (col != curCol)
+                    x += grid.TableStyles[0].GridColumnStyles[col - 1].Width;
+                wide = grid.TableStyles[0].GridColumnStyles[col].Width;
                 // A column that starts past the right margin begins the next band. The band's
                 // first column is always printed, so a column wider than the page cannot stall
                 // printing.
-                if (x > e.MarginBounds.Right && curCol != num)
+                if (x > e.MarginBounds.Right && curCol != col)
                 {
-                    nextFirstCol = num;
+                    nextFirstCol = col;
                     break;
                 }
                 g.FillRectangle(Brushes.White, x, y, wide, rowHeight);
-                g.DrawString(grid.TableStyles[0].GridColumnStyles[num].MappingName,
+                g.DrawString(grid.TableStyles[0].GridColumnStyles[col].MappingName,
                     columnFont, Brushes.Blue,
-                    new Rectangle(x, y + 2, wide, rowHeight), fg);
+                    new Rectangle(x, y + 2, wide, rowHeight), centerFormat);
                 g.DrawRectangle(Pens.Black, x, y, wide, rowHeight);
             }
 
@@ -199,7 +199,7 @@ namespace myGrid
             y = curY;
             wide = 0;
             //每行的输出
-            // Rows are counted as the grid shows them, sorted and filtered, since grid[rowId, num]
+            // Rows are counted as the grid shows them, sorted and filtered, since grid[rowId, col]
             // reads them there.
             int rowCount = grid.BindingContext[grid.DataSource, grid.DataMember].Count;
             for (; rowId <= rowCount - 1; rowId++)
@@ -230,42 +230,42 @@ namespace myGrid
                 //跟新Y坐标再打印第一行
                 y = y + rowHeight;
                 //对一行进行输出，列输出
-                for (num = curCol; num < dt.Columns.Count; num++)
+                for (col = curCol; col < dt.Columns.Count; col++)
                 {
-                    if (grid.TableStyles[0].GridColumnStyles[num].Width == 0)
+                    if (grid.TableStyles[0].GridColumnStyles[col].Width == 0)
                     {
                         continue;
                     }
-                    if (num != curCol)
-                        x += grid.TableStyles[0].GridColumnStyles[num - 1].Width;
-                    wide = grid.TableStyles[0].GridColumnStyles[num].Width;
-                    if (x > e.MarginBounds.Right && num != curCol)
+                    if (col != curCol)
+                        x += grid.TableStyles[0].GridColumnStyles[col - 1].Width;
+                    wide = grid.TableStyles[0].GridColumnStyles[col].Width;
+                    if (x > e.MarginBounds.Right && col != curCol)
                     {
                         break;
                     }
                     // A byte array's ToString is its type name, which picks out binary cells to
                     // draw as images.
-                    if (grid[rowId, num].ToString() == "System.Byte[]")
+                    if (grid[rowId, col].ToString() == "System.Byte[]")
                     {
-                        MemoryStream mStream = new MemoryStream((byte[])(grid[rowId, num]));
+                        MemoryStream mStream = new MemoryStream((byte[])(grid[rowId, col]));
                         System.Drawing.Image image = System.Drawing.Image.FromStream(mStream);
                         g.DrawImage(image, new Rectangle(x, y, wide, rowHeight));
                         image.Dispose();
                         mStream.Close();
                     }
                     else
-                        g.DrawString(grid[rowId, num].ToString(), printFont,
+                        g.DrawString(grid[rowId, col].ToString(), printFont,
                             Brushes.Black, new Rectangle(x, y + 3, wide, rowHeight),
-                            fg);
+                            centerFormat);
                     g.DrawRectangle(Pens.Black, x, y, wide, rowHeight);
                 }
             }
             curRow = rowId;
-            Font f1 = new Font("宋体", 12, FontStyle.Bold);
-            StringFormat fg1 = new StringFormat();
-            fg1.Alignment = StringAlignment.Far;
-            StringFormat fg2 = new StringFormat();
-            fg2.Alignment = StringAlignment.Near;
+            Font infoFont = new Font("宋体", 12, FontStyle.Bold);
+            StringFormat farFormat = new StringFormat();
+            farFormat.Alignment = StringAlignment.Far;
+            StringFormat nearFormat = new StringFormat();
+            nearFormat.Alignment = StringAlignment.Near;
             //打印查询信息
             if (selectCondition != null)
             {
@@ -274,22 +274,22 @@ namespace myGrid
                 switch (selectCondition.Length)
                 {
                     case 1:
-                        g.DrawString(selectCondition[0], f1, Brushes.Blue,
-                            new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), fg2);
+                        g.DrawString(selectCondition[0], infoFont, Brushes.Blue,
+                            new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), nearFormat);
                         break;
                     case 2:
-                        g.DrawString(selectCondition[0], f1, Brushes.Blue,
-                            new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), fg2);
-                        g.DrawString(selectCondition[1], f1, Brushes.Blue,
-                            new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), fg1);
+                        g.DrawString(selectCondition[0], infoFont, Brushes.Blue,
+                            new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), nearFormat);
+                        g.DrawString(selectCondition[1], infoFont, Brushes.Blue,
+                            new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), farFormat);
                         break;
                     case 3:
-                        g.DrawString(selectCondition[0], f1, Brushes.Blue,
-                            new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), fg2);
-                        g.DrawString(selectCondition[1], f1, Brushes.Blue,
-                            new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), fg);
-                        g.DrawString(selectCondition[2], f1, Brushes.Blue,
-                            new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), fg1);
+                        g.DrawString(selectCondition[0], infoFont, Brushes.Blue,
+                            new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), nearFormat);
+                        g.DrawString(selectCondition[1], infoFont, Brushes.Blue,
+                            new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), centerFormat);
+                        g.DrawString(selectCondition[2], infoFont, Brushes.Blue,
+                            new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 25, e.MarginBounds.Width, 25), farFormat);
                         break;
 
                     default:
@@ -299,37 +299,36 @@ namespace myGrid
             // Man and the date go one row height plus 5 below the last printed row.
             if (man != "")
             {
-                g.DrawString("制表：" + man, f1, Brushes.Black,
-                    new Rectangle(e.MarginBounds.Left, y + rowHeight + 5, e.MarginBounds.Width, 25), fg2);
-                g.DrawString("日期：" + DateTime.Now.ToLongDateString(), f1, Brushes.Black,
-                    new Rectangle(e.MarginBounds.Left, y + rowHeight + 5, e.MarginBounds.Width, 25), fg1);
+                g.DrawString("制表：" + man, infoFont, Brushes.Black,
+                    new Rectangle(e.MarginBounds.Left, y + rowHeight + 5, e.MarginBounds.Width, 25), nearFormat);
+                g.DrawString("日期：" + DateTime.Now.ToLongDateString(), infoFont, Brushes.Black,
+                    new Rectangle(e.MarginBounds.Left, y + rowHeight + 5, e.MarginBounds.Width, 25), farFormat);
             }
             else
             {
-                string str = "日期：" + DateTime.Now.ToLongDateString();
-                g.DrawString(str, f1, Brushes.Black,
-                    new Rectangle(e.MarginBounds.Left, y + rowHeight + 5, e.MarginBounds.Width, 25), fg);
+                g.DrawString("日期：" + DateTime.Now.ToLongDateString(), infoFont, Brushes.Black,
+                    new Rectangle(e.MarginBounds.Left, y + rowHeight + 5, e.MarginBounds.Width, 25), centerFormat);
             }
             // This is the page total of one band, rounded up: 120 rows at 49 per page give 3.
-            int iPrintRowNum = (rowCount % perPagerowNum == 0) ? (rowCount / perPagerowNum) :
+            int pageTotal = (rowCount % perPagerowNum == 0) ? (rowCount / perPagerowNum) :
                 ((rowCount / perPagerowNum) + 1);
-            string printN = "第" + printPageCount.ToString() + "页,共" + iPrintRowNum.ToString() + "页";
-            g.DrawString(printN, printFont, Brushes.Black,
-                new Rectangle(e.MarginBounds.Left, e.MarginBounds.Bottom + 25, e.MarginBounds.Width, 25), fg);
-            Font f = new Font("宋体", 18, FontStyle.Bold);
+            string pageText = "第" + printPageCount.ToString() + "页,共" + pageTotal.ToString() + "页";
+            g.DrawString(pageText, printFont, Brushes.Black,
+                new Rectangle(e.MarginBounds.Left, e.MarginBounds.Bottom + 25, e.MarginBounds.Width, 25), centerFormat);
+            Font titleFont = new Font("宋体", 18, FontStyle.Bold);
             // Without a title the grid caption is used, and it stays in the field for later pages
             // and runs.
             if (title == "" && grid.CaptionText != "")
                 title = grid.CaptionText;
             if (title != "")
                 if (perPagePrintTitle)
-                    g.DrawString(title, f, Brushes.Blue,
-                        new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 70, e.MarginBounds.Width, 50), fg);
+                    g.DrawString(title, titleFont, Brushes.Blue,
+                        new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 70, e.MarginBounds.Width, 50), centerFormat);
                 else
                 {
                     if (printPageCount == 1)
-                        g.DrawString(title, f, Brushes.Blue,
-                            new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 70, e.MarginBounds.Width, 50), fg);
+                        g.DrawString(title, titleFont, Brushes.Blue,
+                            new Rectangle(e.MarginBounds.Left, e.MarginBounds.Top - 70, e.MarginBounds.Width, 50), centerFormat);
                 }
             //如果有多的列需要输出
             if (nextFirstCol != 0)
@@ -347,12 +346,12 @@ namespace myGrid
 
             }
 
-            f.Dispose();
-            f1.Dispose();
+            titleFont.Dispose();
+            infoFont.Dispose();
             columnFont.Dispose();
-            fg.Dispose();
-            fg1.Dispose();
-            fg2.Dispose();
+            centerFormat.Dispose();
+            farFormat.Dispose();
+            nearFormat.Dispose();
         }
 	}
 }
