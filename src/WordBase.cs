@@ -520,7 +520,7 @@ namespace myGrid
             // Row 1 of the table holds the column names.
             for (i = 1; i <= dt.Columns.Count; i++)
             {
-                table.Cell(1, i).Range.Text = dt.Columns[i - 1].ColumnName.ToString();
+                table.Cell(1, i).Range.Text = dt.Columns[i - 1].ColumnName;
             }
 
 

@@ -247,7 +247,7 @@ namespace myGrid
         {
             DataGridTableStyle ts = new DataGridTableStyle();
             // This local shadows the field, so this method never updates the cached dt.
-            DataTable dt = new DataTable();
+            DataTable dt;
             //如果数据源是DataTable
             if (this.DataSource is DataTable)
             {
@@ -311,16 +311,16 @@ namespace myGrid
             if (dt == null)
                 return;
 
-            int RowIndex;
+            int rowCount;
             // The grid's rows are those of its view, which a filter may make fewer than the table's.
             if (this.DataSource == null || BindingContext[this.DataSource, this.DataMember].Count == 0)
                 return;
             else
-                RowIndex = BindingContext[this.DataSource, this.DataMember].Count;
+                rowCount = BindingContext[this.DataSource, this.DataMember].Count;
             //获取第1行数据上边沿与DataGrid顶边距离，以下语句主要解决：行号对不齐的问题（这种现象的出现是因为Collection没有包括CaptionText和表头栏的高度）
             intFirstRowTop = this.GetCellBounds(0, 0).Top;
             //获取在显示当前行号时需要计算或减少的行数
-            firstRowCount = (int)Math.Round(intFirstRowTop / ((double)(this.GetCellBounds(RowIndex - 1, 0).Top - intFirstRowTop + this.GetCellBounds(0, 0).Height) / (double)RowIndex));
+            firstRowCount = (int)Math.Round(intFirstRowTop / ((double)(this.GetCellBounds(rowCount - 1, 0).Top - intFirstRowTop + this.GetCellBounds(0, 0).Height) / rowCount));
             if (this.CaptionVisible)
                 firstRowCount -= 2;
             else
@@ -332,7 +332,7 @@ namespace myGrid
             else
                 firstRowCount = 0;
             //显示可视区域内的DataGrid
-            for (int i = firstRowCount; i < RowIndex; i++)
+            for (int i = firstRowCount; i < rowCount; i++)
             {
                 // The 2-pixel offset moves the number down from the cell's top edge.
                 int intRowTop = GetCellBounds(i, 0).Top + 2;
@@ -367,7 +367,7 @@ namespace myGrid
             {
                 DataRow[] rows;
                 Rectangle rect = new Rectangle();
-                DataView dv = new DataView();
+                DataView dv;
                 if (dt == null)
                     if (DataSource is DataTable)
                     {
@@ -392,10 +392,9 @@ namespace myGrid
                 if (dt == null || dv.Count == 0)
                     return;
                 intFirstRowTop = GetCellBounds(0, 0).Top;
-                int intRowCount = dt.Rows.Count;
                 // This is the same start-row estimate as in DrawRowNumber, after the same
                 // zero-row check.
-                firstRowCount = (int)Math.Round(intFirstRowTop / ((double)(GetCellBounds(dv.Count - 1, 0).Top - intFirstRowTop + GetCellBounds(0, 0).Height) / (double)dv.Count));
+                firstRowCount = (int)Math.Round(intFirstRowTop / ((double)(GetCellBounds(dv.Count - 1, 0).Top - intFirstRowTop + GetCellBounds(0, 0).Height) / dv.Count));
                 if (CaptionVisible)
                     firstRowCount -= 2;
                 else
@@ -515,7 +514,6 @@ namespace myGrid
         /// </summary>
         private void GetDataTable()
         {
-            dt = new DataTable();
             if (this.DataSource is DataTable)
                 dt = (DataTable)this.DataSource;
             else if (this.DataSource is DataView)
@@ -594,8 +592,7 @@ namespace myGrid
             // when OK is pressed.
             if (pageSetting == null)
             {
-                PageSettings ps = new PageSettings();
-                this.pageSetting = ps;
+                this.pageSetting = new PageSettings();
             }
             psd.PageSettings = pageSetting;
             if (psd.ShowDialog() == DialogResult.OK)
@@ -677,7 +674,7 @@ namespace myGrid
                     }
                 }
                 for (int i = 1; i <= dt.Columns.Count; i++)
-                    ea.SetCellText(3, i, dt.Columns[i - 1].ColumnName.ToString(), true);
+                    ea.SetCellText(3, i, dt.Columns[i - 1].ColumnName, true);
                 ea.SetCellText(dt, 4, 1, true);
                 // The footer sits at Rows.Count + 5, leaving one blank row after the data. With 10
                 // rows, data fills rows 4–13 and the footer is row 15. Author and date appear only
@@ -752,7 +749,7 @@ namespace myGrid
                 // The dialog result is not read. A cancelled dialog leaves FileName empty, and the
                 // write below is skipped.
                 sfd.ShowDialog();
-                DataSet ds = new DataSet();
+                DataSet ds;
                 // A table with no rows writes no file, even after a name was chosen.
                 if (dt.Rows.Count == 0)
                 {
@@ -795,7 +792,7 @@ namespace myGrid
                 sfd = new SaveFileDialog();
                 sfd.Filter = "Html文件(*.Html)|*.Html";
                 sfd.ShowDialog();
-                DataSet ds = new DataSet();
+                DataSet ds;
                 if (dt.Rows.Count == 0)
                 {
                     this.Cursor = Cursors.Default;

@@ -164,7 +164,7 @@ namespace myGrid
                 SaveFileDialog sfd = new SaveFileDialog();
                 sfd.Filter = "Xml文件(*.Xml)|*.Xml|Html文件(*.Html)|*.Html";
                 sfd.ShowDialog();
-                DataSet ds = new DataSet();
+                DataSet ds;
                 // An empty table exports nothing, even when a file name was chosen.
                 if (dt.Rows.Count == 0)
                     return;
@@ -350,7 +350,7 @@ namespace myGrid
                     }
                 }
                     for (int j = 1; j <= dt.Columns.Count; j++)
-                        ea.SetCellText(3, j, dt.Columns[j - 1].ColumnName.ToString(), true);//设置表格列头：
+                        ea.SetCellText(3, j, dt.Columns[j - 1].ColumnName, true);//设置表格列头：
                     ea.SetCellText(dt, 4, 1, true);
                     // The preparer is written only when Man is set. Without it, the date alone
                     // spans the whole footer row.
