@@ -30,37 +30,32 @@ namespace myGrid
             {
                 ToolBar tb = (ToolBar)Controls[0];
 
-                ToolBarButton exportToolBarButton1 = new ToolBarButton();
+                ToolBarButton excelButton = new ToolBarButton();
                 // The tooltip text is also the key tb_ButtonClick switches on, so any change here
                 // must be matched in its case labels.
-                exportToolBarButton1.ToolTipText = "导出Excel";
+                excelButton.ToolTipText = "导出Excel";
 
-                ToolBarButton exportToolBarButton2 = new ToolBarButton();
-                exportToolBarButton2.ToolTipText = "导出Word";
+                ToolBarButton wordButton = new ToolBarButton();
+                wordButton.ToolTipText = "导出Word";
 
-                ToolBarButton exportToolBarButton3 = new ToolBarButton();
-                exportToolBarButton3.ToolTipText = "导出Xml,Html";
+                ToolBarButton xmlHtmlButton = new ToolBarButton();
+                xmlHtmlButton.ToolTipText = "导出Xml,Html";
 
 
-                tb.Buttons.Add(exportToolBarButton1);
-                tb.Buttons.Add(exportToolBarButton2);
-                tb.Buttons.Add(exportToolBarButton3);
+                tb.Buttons.Add(excelButton);
+                tb.Buttons.Add(wordButton);
+                tb.Buttons.Add(xmlHtmlButton);
 
                 // All three buttons reuse the image at index 2 of the toolbar's image list.
-                Image img1 = tb.ImageList.Images[2];
-                Image img2 = tb.ImageList.Images[2];
-                Image img3 = tb.ImageList.Images[2];
-
-
-                tb.ImageList.Images.Add(img1);
-                tb.ImageList.Images.Add(img2);
-                tb.ImageList.Images.Add(img3);
+                tb.ImageList.Images.Add(tb.ImageList.Images[2]);
+                tb.ImageList.Images.Add(tb.ImageList.Images[2]);
+                tb.ImageList.Images.Add(tb.ImageList.Images[2]);
 
                 // Assumes the image list held seven images before the three additions, so the
                 // copies land at indexes 7, 8 and 9.
-                exportToolBarButton1.ImageIndex = 7;
-                exportToolBarButton2.ImageIndex = 8;
-                exportToolBarButton3.ImageIndex = 9;
+                excelButton.ImageIndex = 7;
+                wordButton.ImageIndex = 8;
+                xmlHtmlButton.ImageIndex = 9;
 
                 // This handler receives clicks from the built-in buttons too; their tooltips match
                 // no case and are ignored.
@@ -125,9 +120,7 @@ namespace myGrid
         {
             if (dt == null)
                 return;
-            ToolBarButton tbb = e.Button;
-            string tbbTid = tbb.ToolTipText;
-            switch (tbbTid)
+            switch (e.Button.ToolTipText)
             {
                 case "导出Excel":
                     this.Cursor = Cursors.WaitCursor;
@@ -141,7 +134,7 @@ namespace myGrid
                     break;
                 case "导出Xml,Html":
                     this.Cursor = Cursors.WaitCursor;
-                    ExportXmlorHtml();
+                    ExportXmlOrHtml();
                      this.Cursor = Cursors.Default ;
                     break;
                 default:
@@ -152,7 +145,7 @@ namespace myGrid
         /// <summary>
         ///  导出Xml或者Html
         /// </summary>
-        private void ExportXmlorHtml()
+        private void ExportXmlOrHtml()
         {
             if (dt == null)
                 MessageBox.Show("无法获取数据源，不能导出Xml或者Html！", "导出Xml或者Html", MessageBoxButtons.OK, MessageBoxIcon.Error);
