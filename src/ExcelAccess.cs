@@ -5,7 +5,7 @@ using System.Data;
 namespace myGrid
 {
     /// <summary>
-    /// 3.创建类，操作Excel
+    /// 创建类，操作Excel
     /// 说明：需要引用Microsoft Excel 11.0 Object Library!
     /// 该类封装了操作EXCEL的各种功能；
     /// 要处理EXCEL文件,首先要先创建一个Application实例app；

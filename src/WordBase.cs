@@ -253,12 +253,11 @@ namespace myGrid
         /// </summary>
         public void Close()
         {
-            bool saveChanges = false;
             //保存是false
-            object ob = saveChanges;
+            object saveChanges = false;
             // Quitting with SaveChanges set to false discards every open document without asking,
             // including any unsaved output of FillData.
-            this.wordApp.Quit(ref ob, ref this.missing, ref this.missing);
+            this.wordApp.Quit(ref saveChanges, ref this.missing, ref this.missing);
             // This object can't be reused after Close, because wordApp and missing are now null.
             this.wordApp = null;
             this.missing = null;
@@ -377,8 +376,6 @@ namespace myGrid
             // paragraphs and finds tables by their position, so it expects a fresh document.
             if (this.title != "")
             {
-                object end = 0;
-                object nullobject = 0;
                 start = 0;
                 this.document.Paragraphs.First.Range.Text = this.title;
                 //设置标题的字体粗体
