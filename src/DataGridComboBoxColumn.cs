@@ -161,7 +161,6 @@ namespace myGrid
 			// This is taken before the cell value is loaded, so RollBack restores what the box
 			// showed before this call.
 			oldValue = cbo.Text;
-			Rectangle rect = bounds;
 			try
 			{
 				// Read-only or hidden cells still show the box, but disabled, so the value can be
@@ -170,13 +169,13 @@ namespace myGrid
 				{
 					cbo.Enabled =false;
 					cbo.Visible =true;
-					cbo.Bounds = rect;
+					cbo.Bounds = bounds;
 				}
 				else
 				{
 					cbo.Enabled =true;
 					cbo.Visible =true;
-					cbo.Bounds = rect;
+					cbo.Bounds = bounds;
 				}
 
 		        
@@ -207,7 +206,7 @@ namespace myGrid
 					cbo.Select (cbo.Text.Length,0);
 		                                   
 				if (cbo.Visible)
-					DataGridTableStyle.DataGrid.Invalidate (rect);
+					DataGridTableStyle.DataGrid.Invalidate (bounds);
 					// This runs whether or not the box is visible; only the Invalidate call is
 					// conditional.
 					isEdit = true;

@@ -26,8 +26,7 @@ namespace myGrid
 			{
 				// The stream stays open, as the image reads from it for as long as it lives.
 				MemoryStream mStream = new MemoryStream(imageByte);
-				Image image = Image.FromStream(mStream); 
-				return image;
+				return Image.FromStream(mStream);
 			}
 			catch
 			{
